@@ -24,7 +24,7 @@ namespace RENNEDEX
             // Inserting at index 0 places the photo above the description label declared in the
             // XAML.
             GridLayout.Children.Insert(0, image);
-            if (url.status == 0)
+            if (url.status == 0 && url.array.Length > 0)
             {
                 // Only the first object is used, so the author endpoint is expected to return a
                 // one-element array.

@@ -95,8 +95,7 @@ namespace RENNEDEX
 			
 			// When status is not 0 the strip is still returned, with its title and no covers.
 			if(u.status == 0) {
-				if(isTop){ //ce top contiendra la premiere serie => la + récente.
-					// isTop assumes the list has at least one entry.
+				if(isTop && u.array.Length > 0){ //ce top contiendra la premiere serie => la + récente.
 					JObject o = u.array[0];
 					
 					RENNEDEX.thumbnail t = new thumbnail(o);

@@ -84,18 +84,16 @@ namespace RENNEDEX
 			return true;
 		}
 		/**
-		 * load the list of thumbnails if needed and fill the grid
+		 * load the list of thumbnails if needed, away from the UI thread, and fill the grid
 		 */
-		Task<bool> displayTask(string filter)
+		async Task<bool> displayTask(string filter)
 		{
-			var taskCompletionSource = new TaskCompletionSource<bool>();
-
 			// The catalogue is fetched only while App.thumbs is null; a failed fetch (status not
 			// 0) leaves it null, so the next search tries again.
 			if (App.thumbs == null) // if the list is not loaded
 			{
 				var url = new UrlToJson();
-				url.getDataFromUrl(App.website + "/RENNEDEX/process_app_listBD_mini.php");
+				await Task.Run(() => url.getDataFromUrl(App.website + "/RENNEDEX/process_app_listBD_mini.php"));
 
 				List<cover> covers = new List<cover>();
 				if (url.status == 0)
@@ -131,10 +129,7 @@ namespace RENNEDEX
 				t.nav = this.Navigation;
 				cpt++;
 			}
-			// The work runs synchronously before this point, so the returned task is already
-			// complete.
-			taskCompletionSource.SetResult(true);
-			return taskCompletionSource.Task;
+			return true;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace RENNEDEX
             series.Children.Clear();
             int nbSerie = 0;
 
-            if (url.status == 0)
+            if (url.status == 0 && url.array.Length > 0)
             {
                 // The series name is read from the first row only; every row in the array is then
                 // shown as a volume.

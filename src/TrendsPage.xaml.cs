@@ -50,6 +50,7 @@ namespace RENNEDEX
 			UrlToJson api = new UrlToJson();
 			api.getDataFromUrl(App.website + "/RENNEDEX/process_app_listTrends.php?id=4567457");
 
+			trends.Children.Clear();
 			int i = 0;
 			if (api.status == 0)
 				foreach(JObject j in api.array)

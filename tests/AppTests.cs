@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using mcpNetwork.Components.Forms;
 using Newtonsoft.Json.Linq;
 using RENNEDEX;
@@ -14,6 +16,7 @@ using static Host.Program;
 public class AppTests
 {
     static readonly string site = "http://localhost:" + FreePort() + "/";
+    static readonly string emptyListsSite = ServeEmptyLists();
 
     static AppTests()
     {
@@ -34,6 +37,25 @@ public class AppTests
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         return port;
+    }
+
+    // A site whose every list is an empty JSON array.
+    static string ServeEmptyLists()
+    {
+        string prefix = "http://localhost:" + FreePort() + "/";
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add(prefix);
+        listener.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                HttpListenerResponse response = listener.GetContext().Response;
+                response.OutputStream.Write(Encoding.UTF8.GetBytes("[]"));
+                response.Close();
+            }
+        }) { IsBackground = true }.Start();
+        return prefix;
     }
 
     static string[] Texts(Element element) => Find<Label>(element).Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text).ToArray();
@@ -117,6 +139,8 @@ public class AppTests
         Tap(hugo.FindByName<Grid>("series").Children[0]);
         Assert.IsType<SeriePage>(((NavigationPage)Tab(app, 1)).CurrentPage);
         Assert.False(new AuthorPage(3).FindByName<Label>("lblserie").IsVisible);
+        App.website = emptyListsSite;
+        Assert.False(new AuthorPage(1).FindByName<Label>("lblone").IsVisible);
     }
 
     [Fact]
@@ -127,6 +151,8 @@ public class AppTests
         Assert.Equal(new[] { "L'Île aux brumes", "La Traversée", "Tome 1", "Le Phare", "Tome 2", "Le Retour", "Tome 3" }, Texts(serie));
         Tap(serie.FindByName<Grid>("series").Children[1]);
         Assert.Equal(site + "membed.php?ref=ile2", PlayerLink(app));
+        App.website = emptyListsSite;
+        Assert.Empty(Texts(new SeriePage(10)));
     }
 
     [Fact]
@@ -138,6 +164,8 @@ public class AppTests
         Assert.Equal(new[] { "Les Séries", "L'Île aux brumes", "Les Frères Gaspard" }, Texts(tab.CurrentPage));
         tab.PushAsync(new TrendsPage());
         tab.CurrentPage.SendAppearing();
+        tab.CurrentPage.SendDisappearing();
+        tab.CurrentPage.SendAppearing();
         Assert.Equal(3, tab.CurrentPage.FindByName<Grid>("trends").Children.Count);
     }
 
@@ -148,13 +176,23 @@ public class AppTests
         SearchBar bar = search.FindByName<SearchBar>("searchBar");
         Grid grid = search.FindByName<Grid>("myGrid");
         Label noresult = search.FindByName<Label>("noresult");
+        ActivityIndicator ai = search.FindByName<ActivityIndicator>("ai");
         string[] Search(string text)
         {
             bar.Text = text;
             ((ISearchBarController)bar).OnSearchButtonPressed();
             return Texts(grid);
         }
-        Assert.Equal(new[] { "La Cabane", "Le Grand Départ" }, Search("BERTIN"));
+        // The first search loads the catalogue while the main thread stays free and the spinner shows.
+        SynchronizationContext before = SynchronizationContext.Current;
+        Host.MainThread main = new Host.MainThread();
+        SynchronizationContext.SetSynchronizationContext(main);
+        bar.Text = "BERTIN";
+        ((ISearchBarController)bar).OnSearchButtonPressed();
+        Assert.True(ai.IsVisible);
+        main.RunUntil(() => !ai.IsVisible);
+        SynchronizationContext.SetSynchronizationContext(before);
+        Assert.Equal(new[] { "La Cabane", "Le Grand Départ" }, Texts(grid));
         Assert.Equal(new[] { "Café & croissants" }, Search("café &"));
         Assert.False(noresult.IsVisible);
         Assert.Empty(Search("zzz"));
@@ -200,5 +238,7 @@ public class AppTests
         Assert.Contains("Les séries", Texts(home));
         Assert.Empty(Find<BindedLayout>(home));
         Assert.Empty(home.FindByName<StackLayout>("Top").Children);
+        App.website = emptyListsSite;
+        Assert.Equal(6, Find<HorizontalScrollLayout>(new HomePage()).Count());
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the phone's Xamarin.Forms platform: the services that Xamarin.Forms asks of
 // it before Application and Device work, so that the app runs in a console program.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -57,6 +58,21 @@ namespace Host
             public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
             public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
             public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        }
+    }
+
+    // The phone's main thread: what an await hands back to it runs when RunUntil pumps it.
+    public class MainThread : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+
+        public override void Post(SendOrPostCallback callback, object state) => posted.Add(() => callback(state));
+
+        // Runs what is handed back, waiting for more (10 s at most each time) until done holds.
+        public void RunUntil(Func<bool> done)
+        {
+            while (posted.TryTake(out Action action, done() ? 0 : 10000))
+                action();
         }
     }
 }

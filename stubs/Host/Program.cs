@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using RENNEDEX;
 using Xamarin.Forms;
 
@@ -12,12 +13,14 @@ namespace Host
     {
         static List<Action> taps = new List<Action>();
         static string mark = "";
+        static MainThread main = new MainThread();
 
         public static void Main(string[] args)
         {
             if (args.Length > 0)
                 App.website = args[0];
             Platform.Init();
+            SynchronizationContext.SetSynchronizationContext(main);
             new App();
             Front().SendAppearing();
             Show();
@@ -25,7 +28,12 @@ namespace Host
             while ((line = Console.ReadLine()) != null)
             {
                 Page before = Front();
-                try { Run(line.Trim()); }
+                try
+                {
+                    Run(line.Trim());
+                    // A page that loads in the background shows its spinner until it is done.
+                    main.RunUntil(() => !Find<ActivityIndicator>(Front()).Any(a => a.IsVisible && a.IsRunning));
+                }
                 catch (Exception e) { Console.WriteLine("! " + e.Message); }
                 Page after = Front();
                 if (after != before)
