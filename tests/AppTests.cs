@@ -187,8 +187,7 @@ public class AppTests
         SynchronizationContext before = SynchronizationContext.Current;
         Host.MainThread main = new Host.MainThread();
         SynchronizationContext.SetSynchronizationContext(main);
-        bar.Text = "BERTIN";
-        ((ISearchBarController)bar).OnSearchButtonPressed();
+        Search("BERTIN");
         Assert.True(ai.IsVisible);
         main.RunUntil(() => !ai.IsVisible);
         SynchronizationContext.SetSynchronizationContext(before);
