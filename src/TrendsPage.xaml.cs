@@ -1,29 +1,12 @@
-using System.CodeDom.Compiler;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using mcpNetwork;
 
 namespace RENNEDEX
 {
-	public class TrendsPage : ContentPage
+	public partial class TrendsPage : ContentPage
 	{
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private StackLayout layout;
-
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private StackLayout GridLayout;
-
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private Label titleTrends;
-
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private Grid trends;
-
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private RowDefinition rowdefSerie;
-
 	    public TrendsPage()
 		{
             InitializeComponent();  
@@ -62,16 +45,5 @@ namespace RENNEDEX
 					++i;
 				}
 		}
-
-	    [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
-	    private void InitializeComponent()
-	    {
-	        global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(TrendsPage));
-	        layout = this.FindByName<StackLayout>("layout");
-	        GridLayout = this.FindByName<StackLayout>("GridLayout");
-	        titleTrends = this.FindByName<Label>("titleTrends");
-	        trends = this.FindByName<Grid>("trends");
-	        rowdefSerie = this.FindByName<RowDefinition>("rowdefSerie");
-	    }
 	}
 }
