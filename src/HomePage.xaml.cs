@@ -11,12 +11,12 @@ namespace RENNEDEX
 {		
 	public partial class HomePage : ContentPage
 	{
-		StackLayout st1;
-		StackLayout st2;
-		StackLayout st3;
-		StackLayout st4;
-		StackLayout st5;
-		StackLayout st6;
+		StackLayout recentStrip;
+		StackLayout popularStrip;
+		StackLayout trendsStrip;
+		StackLayout seriesStrip;
+		StackLayout oneShotsStrip;
+		StackLayout photoNovelsStrip;
 		
 		public HomePage ()
 		{
@@ -56,19 +56,19 @@ namespace RENNEDEX
 			
 			// Only this first list passes isTop, so its first entry also becomes the large visual
 			// in Top.
-			st1 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listBD_recent.php?id=4657678", "Les plus récentes", true);
-			st2 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listPop.php?id=468908", "Les plus populaires");
-			st3 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listTrends.php?id=4567457", "Tendance");
-			st4 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listSeries.php?id=3213456", "Les séries");
-			st5 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listOne.php?id=4365394", "Les épisodes uniques");
-			st6 = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listRP.php?id=4363529", "Les romans-photos");
+			recentStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listBD_recent.php?id=4657678", "Les plus récentes", true);
+			popularStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listPop.php?id=468908", "Les plus populaires");
+			trendsStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listTrends.php?id=4567457", "Tendance");
+			seriesStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listSeries.php?id=3213456", "Les séries");
+			oneShotsStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listOne.php?id=4365394", "Les épisodes uniques");
+			photoNovelsStrip = createHorizontalScrollViewFromUrl (App.website + "/RENNEDEX/process_app_listRP.php?id=4363529", "Les romans-photos");
 
-			HScrollLayout.Children.Add (st1);
-			HScrollLayout.Children.Add(st2);
-			HScrollLayout.Children.Add(st3);
-			HScrollLayout.Children.Add(st4);
-			HScrollLayout.Children.Add(st5);
-			HScrollLayout.Children.Add(st6);
+			HScrollLayout.Children.Add (recentStrip);
+			HScrollLayout.Children.Add(popularStrip);
+			HScrollLayout.Children.Add(trendsStrip);
+			HScrollLayout.Children.Add(seriesStrip);
+			HScrollLayout.Children.Add(oneShotsStrip);
+			HScrollLayout.Children.Add(photoNovelsStrip);
 			ai.IsVisible = false;
 			
 			tcs.SetResult(true);
@@ -78,20 +78,20 @@ namespace RENNEDEX
 
 		public async Task<bool> createPage()
 		{
-			return await Task.Run(()=>ao()).ConfigureAwait(continueOnCapturedContext: false);
+			return await Task.Run(()=>runBuild()).ConfigureAwait(continueOnCapturedContext: false);
 		}
 
-		private Task<bool> ao()
+		private Task<bool> runBuild()
 		{
 			return build();
 		}
 		
 		#region event handlers
-		private StackLayout createHorizontalScrollViewFromUrl(string url, string Title, bool isTop=false) {
+		private StackLayout createHorizontalScrollViewFromUrl(string url, string title, bool isTop=false) {
 			var u = new UrlToJson();
 			u.getDataFromUrl(url);
 
-			List<cover> myStuff = new List<cover>();
+			List<cover> covers = new List<cover>();
 			
 			// When status is not 0 the strip is still returned, with its title and no covers.
 			if(u.status == 0) {
@@ -109,16 +109,16 @@ namespace RENNEDEX
 				// throws and stops the rest of the build.
 				foreach (JObject o in u.array)
 			  	{          	
-					myStuff.Add(new cover(o));
+					covers.Add(new cover(o));
 			  	}
 			}
 
-      HorizontalScrollLayout hscroll = new HorizontalScrollLayout() { ItemSource = myStuff.ToArray(), ItemTemplate = new DataTemplate(typeof(BindedLayout)), SelectionBackGroundColor = Color.Transparent, MultiSelection=false};
+      HorizontalScrollLayout hscroll = new HorizontalScrollLayout() { ItemSource = covers.ToArray(), ItemTemplate = new DataTemplate(typeof(BindedLayout)), SelectionBackGroundColor = Color.Transparent, MultiSelection=false};
 
       hscroll.ItemSelected += hscroll_ItemSelected;
 
 			Label subtitle = new Label {
-	      		Text = Title,
+	      		Text = title,
 	      		TextColor = Color.Red,
 	      		FontAttributes = FontAttributes.Bold,
 	      		FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),

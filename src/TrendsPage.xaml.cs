@@ -38,10 +38,10 @@ namespace RENNEDEX
 			if (api.status == 0)
 				foreach(JObject j in api.array)
 				{
-					thumbnail th_ta = new thumbnail(j);
-					th_ta.createVisuel(createLabel:true, createExtract:false);
-					trends.Children.Add(th_ta.visuel, i % 2, i / 2);
-					th_ta.nav = Navigation;
+					thumbnail thumb = new thumbnail(j);
+					thumb.createVisuel(createLabel:true, createExtract:false);
+					trends.Children.Add(thumb.visuel, i % 2, i / 2);
+					thumb.nav = Navigation;
 					++i;
 				}
 		}

@@ -35,17 +35,17 @@ namespace RENNEDEX
             request.CachePolicy = cachePolicy;
             try
             {
-                using (WebResponse twe = request.GetResponse())
-                using (HttpWebResponse t = twe as HttpWebResponse)
+                using (WebResponse response = request.GetResponse())
+                using (HttpWebResponse httpResponse = response as HttpWebResponse)
                 {
                     // The body is still read after a non-OK code, and a non-empty body then
                     // overwrites status with 0 or 1.
-                    if (t.StatusCode != HttpStatusCode.OK)
+                    if (httpResponse.StatusCode != HttpStatusCode.OK)
                     {
-                        status = (int)t.StatusCode;
+                        status = (int)httpResponse.StatusCode;
                         requestResponse = "Le serveur a renvoyé un code " + status;
                     }
-                    using (var reader = new System.IO.StreamReader(t.GetResponseStream()))
+                    using (var reader = new System.IO.StreamReader(httpResponse.GetResponseStream()))
                     {
                         content = reader.ReadToEnd();
                         // An all-whitespace body counts as no data rather than as a parse failure.
