@@ -20,7 +20,7 @@ namespace RENNEDEX
             UrlToJson url = new UrlToJson();
             url.getDataFromUrl(App.website + "RENNEDEX/process_app_infoAuthor.php?id=" + id);
             int height = 150;
-            Image image = new Image { Aspect = Aspect.AspectFit, WidthRequest = (double)height, HeightRequest = (double)height };
+            Image image = new Image { Aspect = Aspect.AspectFit, WidthRequest = height, HeightRequest = height };
             // Inserting at index 0 places the photo above the description label declared in the
             // XAML.
             GridLayout.Children.Insert(0, image);

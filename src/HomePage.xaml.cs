@@ -46,8 +46,7 @@ namespace RENNEDEX
 		private async Task<bool> build(){
 			ai.IsVisible = true;
 			//power of async programming
-			var t = buildTask();
-			await t;
+			await buildTask();
 			ai.IsVisible = false;
 			return true;
 		}

@@ -64,7 +64,7 @@ namespace RENNEDEX
 							thumbs.Add(t);
 						}
 					}
-					catch (Exception e)
+					catch (Exception)
 					{
 					}
 				}
@@ -95,14 +95,12 @@ namespace RENNEDEX
 				var url = new UrlToJson();
 				await Task.Run(() => url.getDataFromUrl(App.website + "/RENNEDEX/process_app_listBD_mini.php"));
 
-				List<cover> covers = new List<cover>();
 				if (url.status == 0)
 				{
 					List<thumbnail> thumbs = new List<thumbnail>();
 					foreach (JObject o in url.array)
 					{
 						thumbs.Add(new thumbnail(o));
-						covers.Add(new cover(o));
 					}
 					App.thumbs = thumbs.ToArray();
 				}

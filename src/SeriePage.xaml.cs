@@ -29,7 +29,7 @@ namespace RENNEDEX
                 JObject data = url.array[0];
                 labelTitle.Text = WebUtility.HtmlDecode((string)data["name"]);
                 labelTitle.IsVisible = false;
-                titleSerie.Text = WebUtility.HtmlDecode((string)data["name"]); ;
+                titleSerie.Text = WebUtility.HtmlDecode((string)data["name"]);
                 titleSerie.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
                 titleSerie.FontAttributes = FontAttributes.Bold;
                 // The navigation bar is hidden only when loading succeeded.
